@@ -77,7 +77,7 @@ namespace Paytm
             try
             {
                 var appPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-                System.Configuration.Configuration config = ConfigurationManager.OpenMappedMachineConfiguration(new System.Configuration.ConfigurationFileMap(appPath + "\\PaytmIntegration.config"));
+                System.Configuration.Configuration config = ConfigurationManager.OpenMappedMachineConfiguration(new System.Configuration.ConfigurationFileMap(Path.Combine(appPath, "PaytmIntegration.config")));
                 string urlBase = config.AppSettings.Settings["alertURL"].Value;
                 string endPoints;
                 string urlParams = "serviceUserId=" + requestParam.serviceUserId + "&passCode=" + requestParam.passCode +
