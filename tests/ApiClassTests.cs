@@ -1,6 +1,5 @@
 using System.Linq;
 using Newtonsoft.Json.Linq;
-using Paytm;
 using Xunit;
 
 namespace Paytm.Tests

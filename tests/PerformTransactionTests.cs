@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Newtonsoft.Json.Linq;
-using Paytm;
 using Xunit;
 
 namespace Paytm.Tests
