@@ -83,6 +83,8 @@ namespace Paytm
 
         private void HandleKeyPress(object sender, KeyEventArgs e)
         {
+            if (this.gridPaymentWait.Visibility == Visibility.Visible)
+                return;
             if (e.Key == Key.F1 || e.Key == Key.F2 || e.Key == Key.Return)
             {
                 if (this.state == "PAY" && e.Key == Key.F2)
@@ -217,6 +219,11 @@ namespace Paytm
             {
                 ApiClass.result["status"] = (JToken)"failure";
                 ApiClass.result["message"] = (JToken)("[DoOperation] " + ex.Message);
+                UserControl1.responseStatus = "FAILURE";
+                int num = (int)System.Windows.MessageBox.Show(ApiClass.result["message"].ToString(), "Payment", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                this.gridPaymentWait.Visibility = Visibility.Hidden;
+                this.gridPayment.Visibility = Visibility.Visible;
+                this.gridShortcut.Visibility = Visibility.Visible;
             }
         }
 
@@ -241,7 +248,9 @@ namespace Paytm
                 while (UserControl1.failedCount <= 3)
                 {
                     System.Windows.Forms.Application.DoEvents();
-                    System.Threading.Thread.Sleep(10000);
+                    DispatcherFrame frame = new DispatcherFrame();
+                    System.Threading.Tasks.Task.Delay(10000).ContinueWith(t => frame.Continue = false);
+                    Dispatcher.PushFrame(frame);
                     ++UserControl1.failedCount;
                     if (UserControl1.failedCount > 3)
                     {

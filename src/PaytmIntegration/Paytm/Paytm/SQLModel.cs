@@ -68,7 +68,7 @@ namespace Paytm
             }
             catch (Exception e)
             {
-
+                throw;
             }
             return "";
         }
