@@ -24,7 +24,7 @@ namespace Paytm
             {
                 comm = new Communication();
                 this.requestBody = requestBody;
-                requestParam = FetchParamValues(requestParam, this.requestBody.transType,this.requestBody.isClientisClientOffline);
+                requestParam = FetchParamValues(requestParam, this.requestBody.transType,this.requestBody.isClientOffline);
             }
             catch (System.Exception e)
             {

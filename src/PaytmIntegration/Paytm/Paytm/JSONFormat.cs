@@ -5,50 +5,50 @@ namespace Paytm
 {
     public class JSONFormat
     {
-        public JObject obj1 { get; set; }
-        public JObject obj2 { get; set; }
+        public JObject customer { get; set; }
+        public JObject body { get; set; }
 
         public JSONFormat(JArray ja,RequestBody requestBody)
         {
            
-               obj1 = new JObject();
-               obj2 = new JObject();
+               customer = new JObject();
+               body = new JObject();
 
-              obj1["mobile"] = requestBody.mobileNumber;
-              obj1["name"] = requestBody.custName;
-              obj1["pin"] = requestBody.custpin;
-              obj1["cardNo"] = requestBody.custCardNo;
-              obj2["customer"] = obj1;
-              obj2["subWallet"] = ja;
-              obj2["billId"] = requestBody.billId;
-              obj2["amount"] = requestBody.amount;
-              obj2["machineName"] = requestBody.machineName;
-              obj2["operatorName"] = requestBody.operatorName;
-              obj2["transactionType"] = requestBody.transType;
-              obj2["refundId"] = requestBody.refundId;
+              customer["mobile"] = requestBody.mobileNumber;
+              customer["name"] = requestBody.custName;
+              customer["pin"] = requestBody.custpin;
+              customer["cardNo"] = requestBody.custCardNo;
+              body["customer"] = customer;
+              body["subWallet"] = ja;
+              body["billId"] = requestBody.billId;
+              body["amount"] = requestBody.amount;
+              body["machineName"] = requestBody.machineName;
+              body["operatorName"] = requestBody.operatorName;
+              body["transactionType"] = requestBody.transType;
+              body["refundId"] = requestBody.refundId;
         }
 
         public JSONFormat(RequestBody requestBody)
         {
-            obj1 = new JObject();
-            obj2 = new JObject();
+            customer = new JObject();
+            body = new JObject();
 
-            obj1["mobile"] = requestBody.mobileNumber;
-            obj1["name"] = requestBody.custName;
-            obj1["pin"] = requestBody.custpin;
-            obj1["cardNo"] = requestBody.custCardNo;
-            obj2["customer"] = obj1;
-            obj2["billId"] = requestBody.billId;
-            obj2["amount"] = requestBody.amount;
-            obj2["machineName"] = requestBody.machineName;
-            obj2["operatorName"] = requestBody.operatorName;
-            obj2["transactionType"] = requestBody.transType;
-            obj2["refundId"] = requestBody.refundId;
+            customer["mobile"] = requestBody.mobileNumber;
+            customer["name"] = requestBody.custName;
+            customer["pin"] = requestBody.custpin;
+            customer["cardNo"] = requestBody.custCardNo;
+            body["customer"] = customer;
+            body["billId"] = requestBody.billId;
+            body["amount"] = requestBody.amount;
+            body["machineName"] = requestBody.machineName;
+            body["operatorName"] = requestBody.operatorName;
+            body["transactionType"] = requestBody.transType;
+            body["refundId"] = requestBody.refundId;
         }
 
         public string JSONString()
         {
-            return obj2.ToString();
+            return body.ToString();
         }
     }
 }

@@ -95,10 +95,10 @@ namespace Paytm
                 
                 requestBody = new RequestBody(productname, billId, amount, mobileno, name, cardNo, pin, macName, oprName, transType, refundId, isClientOffline, isTouchDevice);
                 
-                Thread v1 = new Thread(show);
-                v1.SetApartmentState(ApartmentState.STA);
+                Thread dialogThread = new Thread(show);
+                dialogThread.SetApartmentState(ApartmentState.STA);
 
-                v1.Start();
+                dialogThread.Start();
                 do
                 { }
                 while (Notclosed);
@@ -133,7 +133,7 @@ namespace Paytm
                 }
 
                 log(result.ToString());
-                v1.Abort();
+                dialogThread.Abort();
                 return result.ToString();
             }
             catch (Exception e)
@@ -150,7 +150,7 @@ namespace Paytm
 
             UserControl1 uControl = new UserControl1(requestBody, productname);
 
-            Window v1Window = new Window()
+            Window dialogWindow = new Window()
             {
                 Title = "EvveVo Paytm Wallet Payment",
                 WindowStyle = WindowStyle.None,
@@ -162,10 +162,10 @@ namespace Paytm
                 Focusable = true,
                 SizeToContent = SizeToContent.Manual
             };
-            v1Window.Activate();
-            v1Window.Focus();
+            dialogWindow.Activate();
+            dialogWindow.Focus();
 
-            v1Window.ShowDialog();
+            dialogWindow.ShowDialog();
             res = ApiClass.result;
             killTouchKeyboard();
             Notclosed = false;

@@ -33,10 +33,10 @@ namespace Paytm
 
         public string refundId { get; set; }
 
-        public bool isClientisClientOffline { get; set; }
+        public bool isClientOffline { get; set; }
 
         public bool IsTouchDevice { get; set; }
-        public RequestBody(String prdName, string billId, string amt, string mobNo, string name, string cardNo, string pinno,string macName,string oprName, string transtype, string refundId, bool isClientisClientOffline = false, bool IsTouchDevice = false)
+        public RequestBody(String prdName, string billId, string amt, string mobNo, string name, string cardNo, string pinno,string macName,string oprName, string transtype, string refundId, bool isClientOffline = false, bool IsTouchDevice = false)
         {
             productname = prdName;
             this.billId = billId;
@@ -51,7 +51,7 @@ namespace Paytm
             transType = transtype;
             this.refundId = refundId;
             unpaidBalance = "0";
-            this.isClientisClientOffline = isClientisClientOffline;
+            this.isClientOffline = isClientOffline;
             this.IsTouchDevice = IsTouchDevice;
         }
     }
