@@ -33,7 +33,6 @@ namespace Paytm
                 this.productName = productname;
                 apiclass = new ApiClass(this.requestBody, productname);
                 subwallet = new List<SubWallet>();
-                JSONFormat jSONFormatNew = new JSONFormat(this.requestBody);
                 foreach (JToken jToken in (JArray)((JObject)this.apiclass.getRequest("postGetWalletURL"))["subWallets"])
                 {
                     SubWallet SubWalletNew = new SubWallet();
@@ -41,7 +40,7 @@ namespace Paytm
                     SubWalletNew.price = "0";
                     this.subwallet.Add(SubWalletNew);
                 }
-                this.ListWallet.ItemsSource = (System.Collections.IEnumerable)this.subwallet;
+                this.ListWallet.ItemsSource = this.subwallet;
                 this.textCustName.Text = requestBody.custName;
                 this.textMobileNumber.Text = requestBody.mobileNumber;
                 this.tbxAmt.Text = requestBody.amountFromPos;
@@ -61,22 +60,21 @@ namespace Paytm
                     this.TOTP.Visibility = Visibility.Hidden;
                     this.state = "ADD";
                 }
-                this.QRPRN.IsChecked = (bool?)new bool?(true);
+                this.QRPRN.IsChecked = true;
             }
             catch (Exception ex)
             {
-                ApiClass.result["status"] = (JToken)"failure";
-                ApiClass.result["message"] = (JToken)("[Initialize] " + ex.Message);
+                ApiClass.result["status"] = "failure";
+                ApiClass.result["message"] = "[Initialize] " + ex.Message;
             }
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
-            Window.GetWindow((DependencyObject)this).KeyDown += new KeyEventHandler(this.HandleKeyPress);
+            Window.GetWindow(this).KeyDown += new KeyEventHandler(this.HandleKeyPress);
 
             if (requestBody.IsTouchDevice)
             {
-                System.Windows.Point point = btn_keyboard.PointToScreen(new System.Windows.Point(0, 0));
                 callTouchKeyboard();
             }
         }
@@ -89,11 +87,11 @@ namespace Paytm
             {
                 if (this.state == "PAY" && e.Key == Key.F2)
                 {
-                    int num1 = (int)System.Windows.MessageBox.Show("Add amount will work on sales return only.", "Payment", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    System.Windows.MessageBox.Show("Add amount will work on sales return only.", "Payment", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 }
                 else if (this.state == "ADD" && e.Key == Key.F1)
                 {
-                    int num2 = (int)System.Windows.MessageBox.Show("Pay amount will work on sales only.", "Payment", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                    System.Windows.MessageBox.Show("Pay amount will work on sales only.", "Payment", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 }
                 else
                 {
@@ -103,7 +101,7 @@ namespace Paytm
                         OTP = this.tbxOTP.Text;
                         if (OTP.Length == 0)
                         {
-                            int num3 = (int)System.Windows.MessageBox.Show("Please enter the OTP.", "Payment", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                            System.Windows.MessageBox.Show("Please enter the OTP.", "Payment", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                             return;
                         }
                     }
@@ -131,7 +129,7 @@ namespace Paytm
             string OTP = this.tbxOTP.Text;
             if (OTP.Length == 0)
             {
-                int num1 = (int)System.Windows.MessageBox.Show("Please enter the OTP.", "Payment", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                System.Windows.MessageBox.Show("Please enter the OTP.", "Payment", MessageBoxButton.OK, MessageBoxImage.Exclamation);
             }
             else
             {
@@ -155,9 +153,9 @@ namespace Paytm
             foreach (SubWallet SubWalletNew in this.ListWallet.Items)
             {
                 JObject jobject = new JObject();
-                jobject["type"] = (JToken)SubWalletNew.name;
-                jobject["amount"] = (JToken)SubWalletNew.price;
-                jarray.Add((JToken)jobject);
+                jobject["type"] = SubWalletNew.name;
+                jobject["amount"] = SubWalletNew.price;
+                jarray.Add(jobject);
             }
             return jarray;
         }
@@ -172,22 +170,21 @@ namespace Paytm
                 System.Windows.Forms.Application.DoEvents();
                 this.requestBody.mobileNumber = this.textMobileNumber.Text;
                 JSONFormat jSONFormatNew = new JSONFormat(this.getRequestBody(), this.requestBody);
-                object obj = new object();
                 object source = !this.QRPRN.IsChecked.Value ? this.apiclass.postRequest(jSONFormatNew.JSONString(), urlKey, otp, "totp") : this.apiclass.postRequest(jSONFormatNew.JSONString(), urlKey, otp, "prn");
                 ApiClass.result = (JObject)source;
                 JToken jToken = ApiClass.result["status"];
-                if (jToken[(object)"code"].ToString().ToLower() == "200")
+                if (jToken["code"].ToString().ToLower() == "200")
                 {
-                    if (jToken[(object)"success"].ToString().ToLower() == "true")
+                    if (jToken["success"].ToString().ToLower() == "true")
                     {
                         UserControl1.responseStatus = "SUCCESS";
-                        Window window = Window.GetWindow((DependencyObject)this);
+                        Window window = Window.GetWindow(this);
                         try
                         {
                             if (double.Parse(ApiClass.result["amount"].ToString()) > double.Parse(this.requestBody.amount.ToString()))
                             {
-                                int num = (int)System.Windows.MessageBox.Show("Customer has Paid Excess Amount \nAmount to be Paid(Rs): " + this.requestBody.amount.ToString() + " \nAmount Paid(Rs): " + ApiClass.result["amount"].ToString() + "\n\nExcess Amount(Rs):" + (double.Parse(ApiClass.result["amount"].ToString()) - double.Parse(this.requestBody.amount.ToString())).ToString("0.##") + "\nKindly refund the Amount using PayTM Admin Panel", "Payment", MessageBoxButton.OK, MessageBoxImage.Exclamation);
-                                ApiClass.result["amount"] = (JToken)double.Parse(this.requestBody.amount);
+                                System.Windows.MessageBox.Show("Customer has Paid Excess Amount \nAmount to be Paid(Rs): " + this.requestBody.amount.ToString() + " \nAmount Paid(Rs): " + ApiClass.result["amount"].ToString() + "\n\nExcess Amount(Rs):" + (double.Parse(ApiClass.result["amount"].ToString()) - double.Parse(this.requestBody.amount.ToString())).ToString("0.##") + "\nKindly refund the Amount using PayTM Admin Panel", "Payment", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                                ApiClass.result["amount"] = double.Parse(this.requestBody.amount);
                             }
                         }
                         catch (Exception)
@@ -198,13 +195,13 @@ namespace Paytm
                     else
                     {
                         UserControl1.responseStatus = "FAILURE";
-                        int num = (int)System.Windows.MessageBox.Show(jToken[(object)"message"].ToString(), "Payment", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                        System.Windows.MessageBox.Show(jToken["message"].ToString(), "Payment", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                         this.gridPaymentWait.Visibility = Visibility.Hidden;
                         this.gridPayment.Visibility = Visibility.Visible;
                         this.gridShortcut.Visibility = Visibility.Visible;
                     }
                 }
-                else if (jToken[(object)"code"].ToString() == "202")
+                else if (jToken["code"].ToString() == "202")
                 {
                     UserControl1.responseStatus = "RETRY";
                     this.CheckStatus();
@@ -212,15 +209,15 @@ namespace Paytm
                 else
                 {
                     UserControl1.responseStatus = "FAILURE";
-                    Window.GetWindow((DependencyObject)this).Close();
+                    Window.GetWindow(this).Close();
                 }
             }
             catch (Exception ex)
             {
-                ApiClass.result["status"] = (JToken)"failure";
-                ApiClass.result["message"] = (JToken)("[DoOperation] " + ex.Message);
+                ApiClass.result["status"] = "failure";
+                ApiClass.result["message"] = "[DoOperation] " + ex.Message;
                 UserControl1.responseStatus = "FAILURE";
-                int num = (int)System.Windows.MessageBox.Show(ApiClass.result["message"].ToString(), "Payment", MessageBoxButton.OK, MessageBoxImage.Exclamation);
+                System.Windows.MessageBox.Show(ApiClass.result["message"].ToString(), "Payment", MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 this.gridPaymentWait.Visibility = Visibility.Hidden;
                 this.gridPayment.Visibility = Visibility.Visible;
                 this.gridShortcut.Visibility = Visibility.Visible;
@@ -236,8 +233,8 @@ namespace Paytm
             }
             catch (Exception ex)
             {
-                ApiClass.result["status"] = (JToken)"failure";
-                ApiClass.result["message"] = (JToken)("[Pay] " + ex.Message);
+                ApiClass.result["status"] = "failure";
+                ApiClass.result["message"] = "[Pay] " + ex.Message;
             }
         }
 
@@ -254,7 +251,7 @@ namespace Paytm
                     ++UserControl1.failedCount;
                     if (UserControl1.failedCount > 3)
                     {
-                        Window.GetWindow((DependencyObject)this).Close();
+                        Window.GetWindow(this).Close();
                         break;
                     }
                     if (!(UserControl1.responseStatus == "RETRY"))
@@ -264,8 +261,8 @@ namespace Paytm
             }
             catch (Exception ex)
             {
-                ApiClass.result["status"] = (JToken)"failure";
-                ApiClass.result["message"] = (JToken)("[CheckStatus] " + ex.Message);
+                ApiClass.result["status"] = "failure";
+                ApiClass.result["message"] = "[CheckStatus] " + ex.Message;
             }
         }
 
@@ -278,8 +275,8 @@ namespace Paytm
             }
             catch (Exception ex)
             {
-                ApiClass.result["status"] = (JToken)"failure";
-                ApiClass.result["message"] = (JToken)("[Add] " + ex.Message);
+                ApiClass.result["status"] = "failure";
+                ApiClass.result["message"] = "[Add] " + ex.Message;
             }
         }
 
@@ -292,8 +289,8 @@ namespace Paytm
             }
             catch (Exception ex)
             {
-                ApiClass.result["status"] = (JToken)"failure";
-                ApiClass.result["message"] = (JToken)("[Cancel] " + ex.Message);
+                ApiClass.result["status"] = "failure";
+                ApiClass.result["message"] = "[Cancel] " + ex.Message;
             }
         }
 
@@ -301,10 +298,10 @@ namespace Paytm
         {
             JSONFormat jsonFormat = new JSONFormat(this.getRequestBody(), this.requestBody);
             ApiClass.result = (JObject)this.apiclass.postRequest(jsonFormat.JSONString(), "postGetSubWalletURL", "", "totp");
-            if (((object)ApiClass.result).ToString().ToUpper().Contains("200"))
-                Window.GetWindow((DependencyObject)this).Close();
+            if (ApiClass.result.ToString().ToUpper().Contains("200"))
+                Window.GetWindow(this).Close();
             else
-                Window.GetWindow((DependencyObject)this).Close();
+                Window.GetWindow(this).Close();
         }
 
         private void btnCheck_Click(object sender, System.Windows.RoutedEventArgs e)
