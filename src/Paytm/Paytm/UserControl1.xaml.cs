@@ -35,10 +35,10 @@ namespace Paytm
                 subwallet = new List<SubWallet>();
                 foreach (JToken jToken in (JArray)((JObject)this.apiclass.getRequest("postGetWalletURL"))["subWallets"])
                 {
-                    SubWallet SubWalletNew = new SubWallet();
-                    SubWalletNew.name = jToken.ToString();
-                    SubWalletNew.price = "0";
-                    this.subwallet.Add(SubWalletNew);
+                    SubWallet wallet = new SubWallet();
+                    wallet.name = jToken.ToString();
+                    wallet.price = "0";
+                    this.subwallet.Add(wallet);
                 }
                 this.ListWallet.ItemsSource = this.subwallet;
                 this.textCustName.Text = requestBody.custName;
@@ -150,11 +150,11 @@ namespace Paytm
         private JArray getRequestBody()
         {
             JArray jarray = new JArray();
-            foreach (SubWallet SubWalletNew in this.ListWallet.Items)
+            foreach (SubWallet wallet in this.ListWallet.Items)
             {
                 JObject jobject = new JObject();
-                jobject["type"] = SubWalletNew.name;
-                jobject["amount"] = SubWalletNew.price;
+                jobject["type"] = wallet.name;
+                jobject["amount"] = wallet.price;
                 jarray.Add(jobject);
             }
             return jarray;
@@ -169,8 +169,8 @@ namespace Paytm
                 this.gridShortcut.Visibility = Visibility.Hidden;
                 System.Windows.Forms.Application.DoEvents();
                 this.requestBody.mobileNumber = this.textMobileNumber.Text;
-                JSONFormat jSONFormatNew = new JSONFormat(this.getRequestBody(), this.requestBody);
-                object source = !this.QRPRN.IsChecked.Value ? this.apiclass.postRequest(jSONFormatNew.JSONString(), urlKey, otp, "totp") : this.apiclass.postRequest(jSONFormatNew.JSONString(), urlKey, otp, "prn");
+                JSONFormat jsonFormat = new JSONFormat(this.getRequestBody(), this.requestBody);
+                object source = !this.QRPRN.IsChecked.Value ? this.apiclass.postRequest(jsonFormat.JSONString(), urlKey, otp, "totp") : this.apiclass.postRequest(jsonFormat.JSONString(), urlKey, otp, "prn");
                 ApiClass.result = (JObject)source;
                 JToken jToken = ApiClass.result["status"];
                 if (jToken["code"].ToString().ToLower() == "200")
